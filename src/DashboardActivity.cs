@@ -54,11 +54,11 @@ namespace Truck_Planner
                 base.OnCreate(savedInstanceState);
                 SetContentView(Resource.Layout.Dashboard);
                 copyright = FindViewById<TextView>(Resource.Id.copyright);
-                // VersionNo must parse as a double, or the outer catch fires before the API
+                // version must parse as a double, or the outer catch fires before the API
                 // address, lists and screen are set up.
-                CurrentVersion = double.Parse((this.Resources.GetString(Resource.String.VersionNo)));
+                CurrentVersion = double.Parse((this.Resources.GetString(Resource.String.version)));
                 copyright.Text = "Version " + CurrentVersion;
-                baseAddress = this.Resources.GetString(Resource.String.ApiAddress);
+                baseAddress = this.Resources.GetString(Resource.String.baseAddress);
                 AckIndentDataList = new List<IndentData>();
                 VehIndentDataList = new List<IndentData>();
                 RejIndentDataList = new List<IndentData>();

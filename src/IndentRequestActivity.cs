@@ -16,7 +16,6 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using Truck_Planner.Adapter;
 using Truck_Planner.Models;
-using FENNELIX.TruckManagementAndroid;
 using Xamarin.Auth;
 
 namespace Truck_Planner

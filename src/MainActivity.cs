@@ -49,7 +49,7 @@ namespace Truck_Planner
                 signIn = FindViewById<Button>(Resource.Id.signIn);
                 progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar1);
                 copyright = FindViewById<TextView>(Resource.Id.copyright);
-                baseAddress = Resources.GetString(Resource.String.url);
+                baseAddress = Resources.GetString(Resource.String.baseAddress);
                 // double.Parse uses the device culture, so a version string with a dot can fail or
                 // change value on devices whose decimal separator is a comma; the same number is
                 // sent to the server below.
@@ -297,7 +297,7 @@ namespace Truck_Planner
                     progressBar.IndeterminateDrawable.SetColorFilter(Color.ParseColor("#03a003"), PorterDuff.Mode.Multiply);
                 });
                 string tokenAddress = baseAddress+"token";
-                var request = new HttpWebRequest(new System.Uri(tokenAddress));
+                var request = (HttpWebRequest)WebRequest.Create(tokenAddress);
                 request.Method = "POST";
                 // Both values are URL-encoded because the body is form-encoded; an "&" in a
                 // password would otherwise split the field.

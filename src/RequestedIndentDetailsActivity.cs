@@ -50,7 +50,7 @@ namespace Truck_Planner
                 SetContentView(Resource.Layout.RequestedIndentDetail);
 
                 sourceValue = FindViewById<EditText>(Resource.Id.source1);
-                baseAddress = Resources.GetString(Resource.String.BaseAddress);
+                baseAddress = Resources.GetString(Resource.String.baseAddress);
                 // If the extra is missing, this fallback text goes into the GetIndentDetails query
                 // string unchanged.
                 IndentID = Intent.GetStringExtra("IndentID") ?? "Data not available";
