@@ -44,7 +44,7 @@ namespace Android
         static void Do(Device device, TextWriter output, Action command, ref int seen)
         {
             try { command(); }
-            catch (Exception e) when (!(e is TimeoutException)) { output.WriteLine("! " + e.Message); }
+            catch (Exception e) { output.WriteLine("! " + e.Message); }
             output.Write(Screen(device, seen));
             seen = device.Toasts.Count;
         }
