@@ -60,6 +60,15 @@ namespace Truck_Planner.Tests
             device.Tap("signIn");
         }
 
+        /// <summary>Opens the add dialog and fills it in with a valid driver.</summary>
+        protected void AddTruck(string number)
+        {
+            device.Tap("addBtnImage");
+            foreach (var (id, text) in new[] { ("etTruckNumber", number), ("etDriverName", "Anil Rao"), ("etDriverLicense", "KA0520200004321"), ("etContactnumber", "+91 9123456789") })
+                device.Type(id, text);
+            device.Tap("btnAdd");
+        }
+
         protected string Text(string id) => device.Find<TextView>(id).Text;
 
         protected string Error(string id) => device.Find<TextView>(id).Error;

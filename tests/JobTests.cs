@@ -184,10 +184,7 @@ namespace Truck_Planner.Tests
             device.Tap("indentsView", 0);
             Assert.Equal("MH 12 AB 5678", Text("100001"));
 
-            device.Tap("addBtnImage");
-            new[] { ("etTruckNumber", "KA 05 MN 4321"), ("etDriverName", "Anil Rao"), ("etDriverLicense", "KA0520200004321"), ("etContactnumber", "+91 9123456789") }
-                .ToList().ForEach(f => device.Type(f.Item1, f.Item2));
-            device.Tap("btnAdd");
+            AddTruck("KA 05 MN 4321");
             Assert.Equal("KA 05 MN 4321", Text("100002"));
             device.Tap("submitBtn");
             device.Press("YES");

@@ -118,16 +118,9 @@ namespace Truck_Planner.Tests
             await Launch();
             SignIn();
             Open(1, "indentsView", 0);
-            void Add(string number)
-            {
-                device.Tap("addBtnImage");
-                foreach (var (id, text) in new[] { ("etTruckNumber", number), ("etDriverName", "Anil Rao"), ("etDriverLicense", "L-1"), ("etContactnumber", "9123456789") })
-                    device.Type(id, text);
-                device.Tap("btnAdd");
-            }
-            Add("mh 12 ab 1234");
+            AddTruck("mh 12 ab 1234");
             Assert.Equal("mh 12 ab 1234 already exists", LastToast);
-            Add("KA 05 MN 4321");
+            AddTruck("KA 05 MN 4321");
             device.Tap("addBtnImage");
             Assert.Equal("No more Truck Detail is needed", LastToast);
             Assert.Null(device.Fragment);
