@@ -132,7 +132,7 @@ namespace Truck_Planner
                 try
                 {
                     // With no active network, ActiveNetworkInfo is null. The
-                    // NullReferenceException is caught below and only shows a toast.
+                    // NullReferenceException is caught below, which shows the connection dialog.
                     if (activeNetwork.IsAvailable)
                     {
                         bool isOnline = activeNetwork.IsConnected;
@@ -150,7 +150,7 @@ namespace Truck_Planner
 
                                 httpRequest.ContentType = "application/json";
 
-                                HttpWebResponse httpResponse = (HttpWebResponse)await httpRequest.GetResponseAsync();
+                                using (HttpWebResponse httpResponse = (HttpWebResponse)await httpRequest.GetResponseAsync())
                                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                                 {
                                     string rawJson = streamReader.ReadToEnd();
@@ -164,9 +164,7 @@ namespace Truck_Planner
                                         {
                                             foreach (T_Indent_Description indentDescriptionInfo in indentDetail.IndentDescription)
                                             {
-                                                // The entry must be added before AddTextView,
-                                                // because the row Id comes from the list count. The
-                                                // first truck gets Id 100001, the second 100002.
+                                                // Each row gets a generated Id of its own.
                                                 indent_DescriptionList.Add(indentDescriptionInfo);
                                                 RootLinearLayout.AddView(AddTextView(indentDescriptionInfo));
                                             }
@@ -189,6 +187,7 @@ namespace Truck_Planner
                     Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, err.Message, ToastLength.Short);
                     toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                     toast.Show();
+                    networkError();
                 }
 
                 // This runs whether or not the fetch succeeded, so it reads whatever indentDetail
@@ -249,7 +248,7 @@ namespace Truck_Planner
 
                                         // On success the app returns to the pending list and
                                         // finishes this screen.
-                                        Intent intent = new Intent(this, typeof(IndentAcknowledgedActivity)).SetFlags(ActivityFlags.ClearTask); // Indent Acknowledged Activity
+                                        Intent intent = new Intent(this, typeof(IndentAcknowledgedActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask); // Indent Acknowledged Activity
                                         StartActivity(intent);
                                         Finish();
                                     }
@@ -307,14 +306,14 @@ namespace Truck_Planner
 
         /// <summary>
         /// Handles the add/edit dialog result. For an edit, the old entry and row are removed
-        /// first. The duplicate check then runs against the remaining trucks, so saving an
-        /// unchanged number passes.
+        /// first, unless another row holds the new number. The duplicate check then runs against
+        /// the remaining trucks, so saving an unchanged number passes.
         /// </summary>
         private void TruckDetailsDialogFragment_mAddDetailsComplete(object sender, OnAddDetailsEventArgs e)
         {
             try{
                 //Add text view dynamically if truck number does not exist
-                if (SelectedTruckNumber != null) //Editing TruckDetail
+                if (SelectedTruckNumber != null && (e.t_Indent_Description.TruckID.ToUpper().Equals(SelectedTruckNumber.ToUpper()) || !indent_DescriptionList.Exists(tr => tr.TruckID.ToUpper().Equals(e.t_Indent_Description.TruckID.ToUpper())))) //Editing TruckDetail
                 {
                     // Truck numbers are compared case-insensitively by upper-casing both sides.
                     int truckIndex = indent_DescriptionList.FindIndex(tr => tr.TruckID.ToUpper().Equals(SelectedTruckNumber.ToUpper()));
@@ -352,8 +351,7 @@ namespace Truck_Planner
         }
        
         /// <summary>
-        /// Builds a clickable row for one truck. Callers add the entry to indent_DescriptionList
-        /// first, because the Id is 100000 plus the current count.
+        /// Builds a clickable row for one truck, with a generated Id that no other row holds.
         /// </summary>
         public Android.Widget.TextView AddTextView(T_Indent_Description Name)
         {
@@ -363,7 +361,7 @@ namespace Truck_Planner
                 TextView textView = new TextView(this)
                 {
                     Text = Name.TruckID,
-                    Id = 100000 + indent_DescriptionList.Count //A view must have a valid Id property which is greater than the View.NoId value
+                    Id = View.GenerateViewId() //A view must have a valid Id property which is greater than the View.NoId value
                 };
                
                 var layoutParams = new LinearLayout.LayoutParams(
@@ -457,7 +455,7 @@ namespace Truck_Planner
                 // After the base handling, the pending list is started explicitly and this screen
                 // finished.
                 base.OnBackPressed();
-                Intent intent = new Intent(this, typeof(IndentAcknowledgedActivity)).SetFlags(ActivityFlags.ClearTask); // Indent Acknowledged Activity
+                Intent intent = new Intent(this, typeof(IndentAcknowledgedActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask); // Indent Acknowledged Activity
                 StartActivity(intent);
                 this.Finish();
             }

@@ -54,9 +54,9 @@ namespace Truck_Planner
                 base.OnCreate(savedInstanceState);
                 SetContentView(Resource.Layout.Dashboard);
                 copyright = FindViewById<TextView>(Resource.Id.copyright);
-                // version must parse as a double, or the outer catch fires before the API
-                // address, lists and screen are set up.
-                CurrentVersion = double.Parse((this.Resources.GetString(Resource.String.version)));
+                // version must parse as a double (a dot separates its decimals on every device),
+                // or the outer catch fires before the API address, lists and screen are set up.
+                CurrentVersion = double.Parse((this.Resources.GetString(Resource.String.version)), System.Globalization.CultureInfo.InvariantCulture);
                 copyright.Text = "Version " + CurrentVersion;
                 baseAddress = this.Resources.GetString(Resource.String.baseAddress);
                 AckIndentDataList = new List<IndentData>();

@@ -202,7 +202,7 @@ namespace Truck_Planner
             {
                 base.OnBackPressed();
                 // Back from this list always leads to the dashboard, not to the previous screen.
-                Intent intent = new Intent(this, typeof(DashboardActivity)).SetFlags(ActivityFlags.ClearTask); //Dashboard Activity
+                Intent intent = new Intent(this, typeof(DashboardActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask); //Dashboard Activity
                 StartActivity(intent);
                 this.Finish();
             }

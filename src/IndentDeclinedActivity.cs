@@ -63,7 +63,7 @@ namespace Truck_Planner
                 UserName = account.Properties["userName"];
             }
 
-            ActionBar.Title = "Details Pending";
+            ActionBar.Title = "Declined";
 
             mRecyclerView = FindViewById<RecyclerView>(Resource.Id.recyclerView);
 
@@ -183,7 +183,7 @@ namespace Truck_Planner
         public override void OnBackPressed()
         {
             base.OnBackPressed();
-            Intent intent = new Intent(this, typeof(DashboardActivity)).SetFlags(ActivityFlags.ClearTask);
+            Intent intent = new Intent(this, typeof(DashboardActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
             StartActivity(intent);
             Finish();
         }

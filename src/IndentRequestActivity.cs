@@ -210,7 +210,7 @@ namespace Truck_Planner
             try
             {
                 base.OnBackPressed();
-                Intent intent = new Intent(this, typeof(DashboardActivity)).SetFlags(ActivityFlags.ClearTask);
+                Intent intent = new Intent(this, typeof(DashboardActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                 StartActivity(intent);
                 Finish();
             }

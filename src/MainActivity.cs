@@ -16,6 +16,7 @@ using Android.Net;
 using System.Threading.Tasks;
 using System.Linq;
 using Android.Views;
+using System.Globalization;
 
 namespace Truck_Planner
 {
@@ -50,10 +51,9 @@ namespace Truck_Planner
                 progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar1);
                 copyright = FindViewById<TextView>(Resource.Id.copyright);
                 baseAddress = Resources.GetString(Resource.String.baseAddress);
-                // double.Parse uses the device culture, so a version string with a dot can fail or
-                // change value on devices whose decimal separator is a comma; the same number is
-                // sent to the server below.
-                CurrentVersion = double.Parse(Resources.GetString(Resource.String.version));
+                // The version resource is parsed, and sent to the server below, with a dot as the
+                // decimal separator whatever the device culture.
+                CurrentVersion = double.Parse(Resources.GetString(Resource.String.version), CultureInfo.InvariantCulture);
                 copyright.Text = "Version " + CurrentVersion + "";
 
                 #region check app version
@@ -74,7 +74,7 @@ namespace Truck_Planner
                             {
                                 // The server answers with a bare code in the body, compared as
                                 // text: "1", "2" or "3".
-                                var request = (HttpWebRequest)WebRequest.Create(baseAddress + "api/Account/MatchAppVersion?Appversion=" + CurrentVersion);
+                                var request = (HttpWebRequest)WebRequest.Create(baseAddress + "api/Account/MatchAppVersion?Appversion=" + CurrentVersion.ToString(CultureInfo.InvariantCulture));
                                 request.Method = "GET";
                                 request.ContentType = "application/json";
 
@@ -85,8 +85,8 @@ namespace Truck_Planner
 
                                     // VersionResult drives login() as well: "1" and "2" allow
                                     // sign-in, "3" blocks it, and any other value (including null
-                                    // when the request failed) makes the sign-in button do
-                                    // nothing.
+                                    // when the request failed) makes the sign-in button show the
+                                    // connection dialog.
                                     if (VersionResult == "1")
                                     {
                                         // A stored account from an earlier successful login skips
@@ -143,8 +143,8 @@ namespace Truck_Planner
                             catch (Exception e1)
                             {
                                 // A failed version request leaves VersionResult null, so later
-                                // sign-in attempts silently do nothing until the activity is
-                                // recreated.
+                                // sign-in attempts show the connection dialog until the activity
+                                // is recreated.
                                 var toast = Toast.MakeText(this, e1.Message, ToastLength.Short);
                                 toast.View.Background = GetDrawable(Resource.Drawable.toastdesign);
                                 toast.Show();
@@ -246,6 +246,10 @@ namespace Truck_Planner
                                     var toast = Toast.MakeText(this, "Please download latest version", ToastLength.Short);
                                     toast.View.Background = GetDrawable(Resource.Drawable.toastdesign);
                                     toast.Show();
+                                }
+                                else
+                                {
+                                    networkError();
                                 }
                             }
                             else

@@ -141,6 +141,8 @@ namespace Truck_Planner
                     Toast toast = Toast.MakeText(this, ex.Message, ToastLength.Short);
                     toast.View.Background = GetDrawable(Resource.Drawable.alertdrawable);
                     toast.Show();
+                    // ActiveNetworkInfo is null when no network is active.
+                    networkError();
                 }
 
                 // Any exception from here down reaches the outer catch, which only shows a toast.
@@ -159,13 +161,14 @@ namespace Truck_Planner
                    
 
                     var AckValue = AckNoOfVehiclesValue.Text;
-                    // An empty field becomes 0, which the range check below then rejects.
-                    indentDetail.IndentInfos.AcknowledgedVehicle = AckValue != "" ? Convert.ToInt32(AckValue) : 0;
+                    // An empty, non-numeric or too large value becomes 0, which the range check
+                    // below then rejects.
+                    indentDetail.IndentInfos.AcknowledgedVehicle = int.TryParse(AckValue, out int ackCount) ? ackCount : 0;
                     indentDetail.IndentInfos.AcknowledgedBy = UserID;
 
                     // The accepted range is 1 to ExpectedVehicle inclusive. With 5 expected, 0 and
                     // 6 are refused and 1 to 5 go on to confirmation.
-                    if (indentDetail.IndentInfos.AcknowledgedVehicle > indentDetail.IndentInfos.ExpectedVehicle || indentDetail.IndentInfos.AcknowledgedVehicle == 0)
+                    if (indentDetail.IndentInfos.AcknowledgedVehicle > indentDetail.IndentInfos.ExpectedVehicle || indentDetail.IndentInfos.AcknowledgedVehicle <= 0)
                     {
 
                         Toast toast = Toast.MakeText(this, "No of vehicles must not be zero or greater than requested vehicles", ToastLength.Short);
@@ -223,7 +226,7 @@ namespace Truck_Planner
                                         // Returns to the request list and finishes this screen, so
                                         // back does not reopen an indent that has already been
                                         // handled.
-                                        Intent intent = new Intent(this, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask);
+                                        Intent intent = new Intent(this, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                                         StartActivity(intent);
                                         this.Finish();
                                     }
@@ -302,7 +305,7 @@ namespace Truck_Planner
                                         toast.Show();
                                         AcceptBtn.Enabled = true;
 
-                                        Intent intent = new Intent(this, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask);
+                                        Intent intent = new Intent(this, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                                         StartActivity(intent);
                                         this.Finish();
                                     }
@@ -392,7 +395,7 @@ namespace Truck_Planner
                 // The base call finishes this screen. The request list is then started explicitly
                 // so back always lands there.
                 base.OnBackPressed();
-                Intent intent = new Intent(this, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask);
+                Intent intent = new Intent(this, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                 StartActivity(intent);
                 this.Finish();
             }

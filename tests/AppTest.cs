@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -68,6 +69,16 @@ namespace Truck_Planner.Tests
                 device.Type(id, text);
             device.Tap("btnAdd");
         }
+
+        /// <summary>Taps a truck row and changes its number in the dialog.</summary>
+        protected void EditTruck(int row, string number)
+        {
+            device.Tap("rootLinearLayout", row);
+            device.Type("etTruckNumber", number);
+            device.Tap("btnAdd");
+        }
+
+        protected List<string> Trucks => device.Rows("rootLinearLayout");
 
         protected string Text(string id) => device.Find<TextView>(id).Text;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Widget;
@@ -31,6 +32,18 @@ namespace Truck_Planner.Tests
             Assert.Equal("ravi", device.Title);
             Assert.Equal("Welcome ravi", LastToast);
             Assert.Single(device.Stack);
+
+            // The same on a device whose decimal separator is a comma
+            device.Menu("action_logout");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                Relaunch();
+                SignIn();
+                Assert.Equal("ravi", device.Title);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
@@ -171,21 +184,21 @@ namespace Truck_Planner.Tests
             await Launch();
             SignIn();
             Open(1, "indentsView", 0);
-            Assert.Equal("MH 12 AB 1234", Text("100001"));
+            Assert.Equal(new[] { "MH 12 AB 1234" }, Trucks);
 
-            device.Tap("100001");
+            device.Tap("rootLinearLayout", 0);
             Assert.Equal("Suresh Patil", Text("etDriverName"));
             device.Type("etTruckNumber", "mh 12 ab 5678");
             device.Tap("btnAdd");
-            Assert.Equal("MH 12 AB 5678", Text("100001"));
+            Assert.Equal(new[] { "MH 12 AB 5678" }, Trucks);
             device.Tap("submitBtn");
             device.Press("YES");
             Assert.Equal("Submitted successfully", LastToast);
             device.Tap("indentsView", 0);
-            Assert.Equal("MH 12 AB 5678", Text("100001"));
+            Assert.Equal(new[] { "MH 12 AB 5678" }, Trucks);
 
             AddTruck("KA 05 MN 4321");
-            Assert.Equal("KA 05 MN 4321", Text("100002"));
+            Assert.Equal(new[] { "MH 12 AB 5678", "KA 05 MN 4321" }, Trucks);
             device.Tap("submitBtn");
             device.Press("YES");
             Assert.Equal(new[] { "No records found" }, device.Rows("indentsView"));

@@ -41,6 +41,8 @@ namespace Truck_Planner.Tests
             await Launch(startApi: false);
             Assert.Contains("refused", LastToast);
             AssertSignInForm();
+            SignIn();
+            Assert.Equal("Connection Problem!", device.Dialog.Title);
 
             Relaunch(network: false);
             Assert.Equal("Connection Problem!", device.Dialog.Title);
@@ -74,7 +76,7 @@ namespace Truck_Planner.Tests
             await Launch();
             SignIn();
             Open(0, "recyclerView", 0);
-            foreach (var count in new[] { "0", "4" })
+            foreach (var count in new[] { "0", "4", "abc" })
             {
                 device.Type("ackVehicles1", count);
                 device.Tap("acceptButton1");
@@ -108,7 +110,7 @@ namespace Truck_Planner.Tests
                 foreach (var (id, text) in good) device.Type(id, id == field ? value : text);
                 device.Tap("btnAdd");
                 Assert.Equal(error, Error(field));
-                Assert.Null(device.Find<Android.Views.View>("rootLinearLayout").FindViewById<Android.Widget.TextView>(100001));
+                Assert.Empty(Trucks);
             }
         }
 
@@ -124,6 +126,15 @@ namespace Truck_Planner.Tests
             device.Tap("addBtnImage");
             Assert.Equal("No more Truck Detail is needed", LastToast);
             Assert.Null(device.Fragment);
+
+            EditTruck(0, "ka 05 mn 4321");
+            Assert.Equal("ka 05 mn 4321 already exists", LastToast);
+            Assert.Equal(new[] { "MH 12 AB 1234", "KA 05 MN 4321" }, Trucks);
+
+            // Each edit replaces the tapped row
+            EditTruck(0, "MH 12 AB 5678");
+            EditTruck(1, "MH 12 AB 9999");
+            Assert.Equal(new[] { "KA 05 MN 4321", "MH 12 AB 9999" }, Trucks);
         }
 
         [Fact]

@@ -182,22 +182,22 @@ namespace Truck_Planner.Adapter
                 {
                     if (position == 0)
                     {
-                        // ClearTask is set without NewTask, and the dashboard is finished straight
-                        // after starting the next screen, so Back from that screen does not return
-                        // here.
-                        Intent intent = new Intent(mContext, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask);
+                        // ClearTask with NewTask starts the next screen in a fresh task, and the
+                        // dashboard is finished straight after starting it, so Back from that screen
+                        // does not return here.
+                        Intent intent = new Intent(mContext, typeof(IndentRequestActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                         mContext.StartActivity(intent);
                         ((DashboardActivity)mContext).Finish();
                     }
                     else if (position == 1)
                     {
-                        Intent intent = new Intent(mContext, typeof(IndentAcknowledgedActivity)).SetFlags(ActivityFlags.ClearTask);
+                        Intent intent = new Intent(mContext, typeof(IndentAcknowledgedActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                         mContext.StartActivity(intent);
                         ((DashboardActivity)mContext).Finish();
                     }
                     else if (position == 2)
                     {
-                        Intent intent = new Intent(mContext, typeof(IndentDeclinedActivity)).SetFlags(ActivityFlags.ClearTask);
+                        Intent intent = new Intent(mContext, typeof(IndentDeclinedActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                         mContext.StartActivity(intent);
                         ((DashboardActivity)mContext).Finish();
                     }

@@ -103,7 +103,7 @@ namespace Truck_Planner.Adapter
                 // The list index comes from the view's layout position because holders are
                 // recycled and store no position.
                 int itemPosition = mRecyclerView.GetChildLayoutPosition((View)sender);
-                var intent = new Intent(mContext, typeof(AcknowledgedIndentDetailsActivity)).SetFlags(ActivityFlags.ClearTask);
+                var intent = new Intent(mContext, typeof(AcknowledgedIndentDetailsActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                 intent.PutExtra("IndentID", IndentDataList[itemPosition].IndentID.ToString());
                 intent.PutExtra("SourcePlant", IndentDataList[itemPosition].SourcePlant);
                 intent.PutExtra("DestinationPlant", IndentDataList[itemPosition].DestinationPlant);

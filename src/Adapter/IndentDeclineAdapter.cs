@@ -66,14 +66,16 @@ namespace Truck_Planner.Adapter
                 view.mTruckType.Text = IndentDataList[position].TruckType;
                 var AckDate = IndentDataList[position].DispatchDate;
                 view.mTDate.Text = AckDate.ToString("dd/MM/yyyy");
-                // With no ModifiedDate the declined-date text is left as is, so a recycled row can
-                // still show the previous item's date.
+                // With no ModifiedDate the declined-date text is cleared, so a recycled row does
+                // not show the previous item's date.
                 if (IndentDataList[position].ModifiedDate.HasValue)
                 {
                     var DeclDate = IndentDataList[position].ModifiedDate.Value;
                     // For example 05/03/2021 displays as "05/03/2021 -Date of declined".
                     view.mTDeclinedDate.Text = DeclDate.ToString("dd/MM/yyyy") + " -Date of declined";
                 }
+                else
+                    view.mTDeclinedDate.Text = "";
 
                 try
                 {

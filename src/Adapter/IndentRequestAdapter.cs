@@ -101,7 +101,7 @@ namespace Truck_Planner.Adapter
                 
                 // The index is taken from the layout position because holders are recycled.
                 int itemPosition = mRecyclerView.GetChildLayoutPosition((View)sender);
-                var intent = new Intent(mContext, typeof(RequestedIndentDetailsActivity)).SetFlags(ActivityFlags.ClearTask);
+                var intent = new Intent(mContext, typeof(RequestedIndentDetailsActivity)).SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
                 intent.PutExtra("IndentID", IndentDataList[itemPosition].IndentID.ToString());
                 intent.PutExtra("SourcePlant", IndentDataList[itemPosition].SourcePlant);
                 intent.PutExtra("DestinationPlant", IndentDataList[itemPosition].DestinationPlant);

@@ -31,6 +31,7 @@ namespace Android
         /// <summary>The exception that escaped the app's code and stopped it, if any.</summary>
         public Exception Crash { get; private set; }
         public bool Launched { get; private set; }
+        internal int GeneratedViewIds;
 
         readonly UiThread ui = new UiThread();
 
@@ -71,7 +72,7 @@ namespace Android
         public void Tap(string id, int? row = null)
         {
             var view = Find<View>(id);
-            if (row != null) view = ((RecyclerView)view).Rows[row.Value];
+            if (row != null) view = ((ViewGroup)view).Children[row.Value];
             Run(() => view.PerformClick());
         }
 
@@ -131,8 +132,8 @@ namespace Android
             return (T)view;
         }
 
-        /// <summary>The texts of each row of a list on screen.</summary>
-        public List<string> Rows(string id) => Find<RecyclerView>(id).Rows.Select(Texts).ToList();
+        /// <summary>The texts of each row of a list (or of each child of a layout) on screen.</summary>
+        public List<string> Rows(string id) => Find<ViewGroup>(id).Children.Select(Texts).ToList();
 
         public static string Texts(View row) => string.Join(" | ", row.Tree().OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t)));
 

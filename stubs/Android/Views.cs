@@ -44,6 +44,9 @@ namespace Android.Views
             return true;
         }
 
+        /// <summary>An id for a view made in code, counted from 1 on each start of the app, far below aapt's ids.</summary>
+        public static int GenerateViewId() => ++Device.Current.GeneratedViewIds;
+
         public T FindViewById<T>(int id) where T : View => (T)Find(id);
 
         internal View Find(int id) => Tree().FirstOrDefault(v => v.Id == id);
