@@ -10,7 +10,6 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
-using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 
