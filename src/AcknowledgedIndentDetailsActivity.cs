@@ -137,11 +137,11 @@ namespace Truck_Planner
                     {
                         bool isOnline = activeNetwork.IsConnected;
                         bool isWifi = activeNetwork.Type == ConnectivityType.Wifi;
-                        bool isMobile = activeNetwork.IsRoaming;
+                        bool isRoaming = activeNetwork.IsRoaming;
 
                         // The fetch goes ahead when the network is connected, on Wi-Fi, or
                         // roaming.
-                        if (isOnline || isWifi || isMobile)
+                        if (isOnline || isWifi || isRoaming)
                         {
                             try
                             {
@@ -213,11 +213,11 @@ namespace Truck_Planner
                         // re-enabled on NO, on an exception, or on an OK response.
                         SubmitBtn.Enabled = false;
                         AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(this);
-                        Android.App.AlertDialog alert1 = alert.Create();
-                        alert1.SetTitle("Confirmation");
-                        alert1.SetIcon(Resource.Drawable.fennelixLogo);
-                        alert1.SetMessage("Are you sure you want to submit ?");
-                        alert1.SetButton("YES", async delegate
+                        Android.App.AlertDialog alertDialog = alert.Create();
+                        alertDialog.SetTitle("Confirmation");
+                        alertDialog.SetIcon(Resource.Drawable.fennelixLogo);
+                        alertDialog.SetMessage("Are you sure you want to submit ?");
+                        alertDialog.SetButton("YES", async delegate
                         {
                             try
                             {
@@ -263,10 +263,10 @@ namespace Truck_Planner
                                 toast.Show();
                             }
                         });
-                        alert1.SetButton2("NO", (e, s) => {
+                        alertDialog.SetButton2("NO", (e, s) => {
                             SubmitBtn.Enabled = true;
                         return; });
-                        alert1.Show();
+                        alertDialog.Show();
                     }
                 };
 
@@ -319,9 +319,9 @@ namespace Truck_Planner
                     int truckIndex = indent_DescriptionList.FindIndex(tr => tr.TruckID.ToUpper().Equals(SelectedTruckNumber.ToUpper()));
                     indent_DescriptionList.RemoveAt(truckIndex);
                     // The row is looked up by the Id recorded when it was tapped.
-                    TextView PersonTextView = FindViewById<TextView>(SelectedTextViewID);
-                    if (PersonTextView != null)
-                        RootLinearLayout.RemoveView(PersonTextView);
+                    TextView truckTextView = FindViewById<TextView>(SelectedTextViewID);
+                    if (truckTextView != null)
+                        RootLinearLayout.RemoveView(truckTextView);
                 }
 
                 SelectedTruckNumber = null;
@@ -353,14 +353,14 @@ namespace Truck_Planner
         /// <summary>
         /// Builds a clickable row for one truck, with a generated Id that no other row holds.
         /// </summary>
-        public Android.Widget.TextView AddTextView(T_Indent_Description Name)
+        public Android.Widget.TextView AddTextView(T_Indent_Description indentDescription)
         {
             try
             {
                
                 TextView textView = new TextView(this)
                 {
-                    Text = Name.TruckID,
+                    Text = indentDescription.TruckID,
                     Id = View.GenerateViewId() //A view must have a valid Id property which is greater than the View.NoId value
                 };
                
@@ -380,11 +380,11 @@ namespace Truck_Planner
                     textView.Clickable = false;
                     // Records which truck this row holds, so the callback can replace that entry
                     // and remove this view.
-                    SelectedTruckNumber = Name.TruckID;
-                    SelectedIndent_DescriptionID = Name.T_Indent_DescriptionID;
+                    SelectedTruckNumber = indentDescription.TruckID;
+                    SelectedIndent_DescriptionID = indentDescription.T_Indent_DescriptionID;
                     SelectedTextViewID = textView.Id;
                     var transaction = FragmentManager.BeginTransaction();
-                    var dialogFragment = new TruckDetailsDialogFragment(Name, this);
+                    var dialogFragment = new TruckDetailsDialogFragment(indentDescription, this);
                     dialogFragment.Show(transaction, "dialog fragment");
                     textView.Clickable = true;
                     dialogFragment.mAddDetailsComplete += TruckDetailsDialogFragment_mAddDetailsComplete;
@@ -421,8 +421,8 @@ namespace Truck_Planner
                 {
                     // Sign-out deletes the stored account and starts MainActivity in a new,
                     // cleared task.
-                    var accountt = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
-                    AccountStore.Create().Delete(accountt, "FENNELIXTruckManagement");
+                    var account = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
+                    AccountStore.Create().Delete(account, "FENNELIXTruckManagement");
                     var mainIntent = new Intent(this, typeof(MainActivity));
                     mainIntent.SetFlags(ActivityFlags.ClearTask | ActivityFlags.ExcludeFromRecents | ActivityFlags.NoAnimation | ActivityFlags.NewTask);
                     this.StartActivity(mainIntent);

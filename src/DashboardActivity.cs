@@ -269,10 +269,10 @@ namespace Truck_Planner
 
             try
             {
-                AlertDialog.Builder alerBuilder = new AlertDialog.Builder(this);
-                AlertDialog alertdDialog = alerBuilder.Create();
-                alertdDialog.SetMessage("Are you sure you want to Exit?");
-                alertdDialog.SetButton("YES", (s, e) =>
+                AlertDialog.Builder alertBuilder = new AlertDialog.Builder(this);
+                AlertDialog alertDialog = alertBuilder.Create();
+                alertDialog.SetMessage("Are you sure you want to Exit?");
+                alertDialog.SetButton("YES", (s, e) =>
                 {
                     Toast cusToast = Toast.MakeText(this, "Exit successfully", ToastLength.Short);
                     cusToast.View.Background = this.GetDrawable(Resource.Drawable.colorRaspberry);
@@ -282,11 +282,11 @@ namespace Truck_Planner
                     FinishAffinity();
                 });
                 // Pressing NO only dismisses the dialog and keeps the dashboard open.
-                alertdDialog.SetButton2("NO", (s, e) =>
+                alertDialog.SetButton2("NO", (s, e) =>
                 {
                     return;
                 });
-                alertdDialog.Show();
+                alertDialog.Show();
 
             }
             catch (Exception e)
@@ -300,16 +300,16 @@ namespace Truck_Planner
         /// </summary>
         public void networkError()
         {
-            AlertDialog.Builder alerBuilder = new AlertDialog.Builder(this);
-            AlertDialog alertdDialog = alerBuilder.Create();
-            alertdDialog.SetTitle("Connection Problem!");
-            alertdDialog.SetIcon(Resource.Drawable.information);
-            alertdDialog.SetMessage("Make sure internet connection is on");
-            alertdDialog.SetButton("OK", (s, e) =>
+            AlertDialog.Builder alertBuilder = new AlertDialog.Builder(this);
+            AlertDialog alertDialog = alertBuilder.Create();
+            alertDialog.SetTitle("Connection Problem!");
+            alertDialog.SetIcon(Resource.Drawable.information);
+            alertDialog.SetMessage("Make sure internet connection is on");
+            alertDialog.SetButton("OK", (s, e) =>
             {
                 Finish();
             });
-            alertdDialog.Show();
+            alertDialog.Show();
         }
     }
 }

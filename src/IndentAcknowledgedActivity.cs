@@ -82,11 +82,11 @@ namespace Truck_Planner
                     {
                         bool isOnline = activeNetwork.IsConnected;
                         bool isWifi = activeNetwork.Type == ConnectivityType.Wifi;
-                        bool isMobile = activeNetwork.IsRoaming;
+                        bool isRoaming = activeNetwork.IsRoaming;
 
                         // The fetch goes ahead when the network is connected, on Wi-Fi, or
                         // roaming. Anything else shows the connection dialog.
-                        if (isOnline || isWifi || isMobile)
+                        if (isOnline || isWifi || isRoaming)
                         {
                             try
                             {
@@ -176,8 +176,8 @@ namespace Truck_Planner
                 // task.
                 if (id == Resource.Id.Logout)
                 {
-                    var accountt = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
-                    AccountStore.Create().Delete(accountt, "FENNELIXTruckManagement");
+                    var account = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
+                    AccountStore.Create().Delete(account, "FENNELIXTruckManagement");
                     var mainIntent = new Intent(this, typeof(MainActivity));
                     mainIntent.SetFlags(ActivityFlags.ClearTask | ActivityFlags.ExcludeFromRecents | ActivityFlags.NoAnimation | ActivityFlags.NewTask);
                     this.StartActivity(mainIntent);

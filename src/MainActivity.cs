@@ -350,9 +350,9 @@ namespace Truck_Planner
                     else
                     {
                         RunOnUiThread(() => { progressBar.Visibility = ViewStates.Invisible; });
-                        var toast1 = Toast.MakeText(this, "Only transporter and sub-transporter have access", ToastLength.Short);
-                        toast1.View.Background = GetDrawable(Resource.Drawable.toastdesign);
-                        toast1.Show();
+                        var toast = Toast.MakeText(this, "Only transporter and sub-transporter have access", ToastLength.Short);
+                        toast.View.Background = GetDrawable(Resource.Drawable.toastdesign);
+                        toast.Show();
                         signIn.Enabled = true;
                     }
                 }

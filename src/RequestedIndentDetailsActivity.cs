@@ -96,11 +96,11 @@ namespace Truck_Planner
                     {
                         bool isOnline = activeNetwork.IsConnected;
                         bool isWiFi = activeNetwork.Type == ConnectivityType.Wifi;
-                        bool isMobileNetwork = activeNetwork.IsRoaming;
+                        bool isRoaming = activeNetwork.IsRoaming;
                         // The request is made only when the network is connected, on Wi-Fi, or
                         // roaming. Otherwise nothing is fetched and indentDetail stays the new
                         // instance from above.
-                        if (isOnline || isWiFi || isMobileNetwork)
+                        if (isOnline || isWiFi || isRoaming)
                         {
                             try
                             {

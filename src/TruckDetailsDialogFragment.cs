@@ -73,8 +73,8 @@ namespace Truck_Planner
                 {
                     // The && chain stops at the first failing field, so only that field gets focus
                     // and an error message.
-                    if (ValidationAndFous(TruckNumber) && ValidationAndFous(DriverName) && ValidationAndFous(DriverLicense)
-                        && ValidationAndFous(ContactNumber))
+                    if (ValidationAndFocus(TruckNumber) && ValidationAndFocus(DriverName) && ValidationAndFocus(DriverLicense)
+                        && ValidationAndFocus(ContactNumber))
                     {
                         // The event is raised with no null check, so a subscriber must be attached
                         // before Add is tapped.
@@ -106,7 +106,7 @@ namespace Truck_Planner
         /// Checks that a field is not empty and, for three fields picked by their hint text, that
         /// it matches a pattern; returns false after focusing the field and setting its error.
         /// </summary>
-        bool ValidationAndFous(TextView view)
+        bool ValidationAndFocus(TextView view)
         {
             try
             {

@@ -14,21 +14,21 @@ namespace Truck_Planner.Adapter
     public class TruckDetailsListAdapter : BaseAdapter<T_Indent_Description>
     {
         Context context;
-        List<T_Indent_Description> project;
+        List<T_Indent_Description> indentDescriptionList;
 
         TextView TruckNumber, DriverName;
 
-        public TruckDetailsListAdapter(Context context, List<T_Indent_Description> project)
+        public TruckDetailsListAdapter(Context context, List<T_Indent_Description> indentDescriptionList)
         {
             this.context = context;
-            this.project = project;
+            this.indentDescriptionList = indentDescriptionList;
         }
 
         public override int Count
         {
             get
             {
-                return project.Count;
+                return indentDescriptionList.Count;
             }
         }
 
@@ -36,7 +36,7 @@ namespace Truck_Planner.Adapter
         {
             get
             {
-                return project[position];
+                return indentDescriptionList[position];
             }
         }
 
@@ -63,8 +63,8 @@ namespace Truck_Planner.Adapter
                 TruckNumber = view.FindViewById<TextView>(Resource.Id.truck_number);
                 DriverName = view.FindViewById<TextView>(Resource.Id.driver_name);
 
-                TruckNumber.Text = project[position].TruckID;
-                DriverName.Text = project[position].DriverName;
+                TruckNumber.Text = indentDescriptionList[position].TruckID;
+                DriverName.Text = indentDescriptionList[position].DriverName;
 
                 return view;
             }
