@@ -175,7 +175,7 @@ namespace Truck_Planner
                             }
                             catch(Exception err)
                             {
-                                Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, err.Message, ToastLength.Short);
+                                Toast toast = Toast.MakeText(this, err.Message, ToastLength.Short);
                                 toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                                 toast.Show();
                             }
@@ -184,7 +184,7 @@ namespace Truck_Planner
                 }
                 catch (Exception err)
                 {
-                    Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, err.Message, ToastLength.Short);
+                    Toast toast = Toast.MakeText(this, err.Message, ToastLength.Short);
                     toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                     toast.Show();
                     networkError();
@@ -203,7 +203,7 @@ namespace Truck_Planner
                     // 1 to 3 rows pass and 0 or 4 are rejected.
                     if (indent_DescriptionList.Count == 0 || indent_DescriptionList.Count > indentDetail.IndentInfos.AcknowledgedVehicle)
                     {
-                        Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, "No of vehicles must not be zero or greater than acknowledged vehicles", ToastLength.Short);
+                        Toast toast = Toast.MakeText(this, "No of vehicles must not be zero or greater than acknowledged vehicles", ToastLength.Short);
                         toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                         toast.Show();
                     }
@@ -212,8 +212,8 @@ namespace Truck_Planner
                         // The button stays disabled while the confirmation is open. It is
                         // re-enabled on NO, on an exception, or on an OK response.
                         SubmitBtn.Enabled = false;
-                        AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(this);
-                        Android.App.AlertDialog alertDialog = alert.Create();
+                        AlertDialog.Builder alert = new AlertDialog.Builder(this);
+                        AlertDialog alertDialog = alert.Create();
                         alertDialog.SetTitle("Confirmation");
                         alertDialog.SetIcon(Resource.Drawable.fennelixLogo);
                         alertDialog.SetMessage("Are you sure you want to submit ?");
@@ -241,7 +241,7 @@ namespace Truck_Planner
                                 {
                                     if (httpResponse.StatusCode == HttpStatusCode.OK)
                                     {
-                                        Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, "Submitted successfully", ToastLength.Short);
+                                        Toast toast = Toast.MakeText(this, "Submitted successfully", ToastLength.Short);
                                         toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable);
                                         toast.Show();
                                         SubmitBtn.Enabled = true;
@@ -258,7 +258,7 @@ namespace Truck_Planner
                             catch (Exception err)
                             {
                                 SubmitBtn.Enabled = true;
-                                Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, err.Message, ToastLength.Short);
+                                Toast toast = Toast.MakeText(this, err.Message, ToastLength.Short);
                                 toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                                 toast.Show();
                             }
@@ -291,7 +291,7 @@ namespace Truck_Planner
                     }
                     else
                     {
-                        Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, "No more Truck Detail is needed", ToastLength.Short);
+                        Toast toast = Toast.MakeText(this, "No more Truck Detail is needed", ToastLength.Short);
                         toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                         toast.Show();
                         AddBtnImage.Clickable = true;
@@ -339,7 +339,7 @@ namespace Truck_Planner
                 }
                 else
                 {
-                    Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, e.t_Indent_Description.TruckID + " already exists", ToastLength.Short);
+                    Toast toast = Toast.MakeText(this, e.t_Indent_Description.TruckID + " already exists", ToastLength.Short);
                     toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                     toast.Show();
                 }
@@ -353,7 +353,7 @@ namespace Truck_Planner
         /// <summary>
         /// Builds a clickable row for one truck, with a generated Id that no other row holds.
         /// </summary>
-        public Android.Widget.TextView AddTextView(T_Indent_Description indentDescription)
+        public TextView AddTextView(T_Indent_Description indentDescription)
         {
             try
             {
@@ -371,8 +371,8 @@ namespace Truck_Planner
                
                 textView.SetPadding(15, 15, 15, 15);
                 textView.SetTextSize(ComplexUnitType.Sp, 18);
-                textView.SetTextColor(Android.Graphics.Color.ParseColor("black"));
-                textView.SetBackgroundColor(Android.Graphics.Color.ParseColor("white"));
+                textView.SetTextColor(Color.ParseColor("black"));
+                textView.SetBackgroundColor(Color.ParseColor("white"));
 
                 textView.Clickable = true; //Enable the Clickable property of the TextView
                 textView.Click += (sender, args) =>
@@ -426,7 +426,7 @@ namespace Truck_Planner
                     var mainIntent = new Intent(this, typeof(MainActivity));
                     mainIntent.SetFlags(ActivityFlags.ClearTask | ActivityFlags.ExcludeFromRecents | ActivityFlags.NoAnimation | ActivityFlags.NewTask);
                     this.StartActivity(mainIntent);
-                    Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, "Signed out successfully", ToastLength.Short);
+                    Toast toast = Toast.MakeText(this, "Signed out successfully", ToastLength.Short);
                     toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable);
                     toast.Show();
                     return true;
@@ -471,7 +471,7 @@ namespace Truck_Planner
         public void networkError()
         {
             AlertDialog.Builder builder = new AlertDialog.Builder(this);
-            Android.App.AlertDialog alert = builder.Create();
+            AlertDialog alert = builder.Create();
             alert.SetTitle("Connection Problem!");
             alert.SetIcon(Resource.Drawable.noInternetIcon);
             alert.SetMessage("Make sure internet connection is on");

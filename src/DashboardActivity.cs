@@ -56,7 +56,7 @@ namespace Truck_Planner
                 copyright = FindViewById<TextView>(Resource.Id.copyright);
                 // version must parse as a double (a dot separates its decimals on every device),
                 // or the outer catch fires before the API address, lists and screen are set up.
-                CurrentVersion = double.Parse((this.Resources.GetString(Resource.String.version)), System.Globalization.CultureInfo.InvariantCulture);
+                CurrentVersion = double.Parse(this.Resources.GetString(Resource.String.version), System.Globalization.CultureInfo.InvariantCulture);
                 copyright.Text = "Version " + CurrentVersion;
                 baseAddress = this.Resources.GetString(Resource.String.baseAddress);
                 AckIndentDataList = new List<IndentData>();
@@ -102,9 +102,7 @@ namespace Truck_Planner
                                 request.ContentType = "application/json";
 
                                 var response = await request.GetResponseAsync();
-
-                                var httpResponse = (HttpWebResponse)response;
-                                using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
+                                using (var streamReader = new StreamReader(response.GetResponseStream()))
                                 {
                                     var result = streamReader.ReadToEnd();
                                     // Only a body containing indentID is deserialized. Any other
@@ -131,9 +129,7 @@ namespace Truck_Planner
                                 request.ContentType = "application/json";
 
                                 var response = await request.GetResponseAsync();
-
-                                var httpResponse = (HttpWebResponse)response;
-                                using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
+                                using (var streamReader = new StreamReader(response.GetResponseStream()))
                                 {
                                     var result = streamReader.ReadToEnd();
                                     // Same rule as the first request: without indentID in the
@@ -158,9 +154,7 @@ namespace Truck_Planner
                                 request.ContentType = "application/json";
 
                                 var response = await request.GetResponseAsync();
-
-                                var httpResponse = (HttpWebResponse)response;
-                                using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
+                                using (var streamReader = new StreamReader(response.GetResponseStream()))
                                 {
                                     var result = streamReader.ReadToEnd();
                                     if (result.Contains("indentID"))

@@ -25,8 +25,8 @@ using Android.Net;
 namespace Truck_Planner
 {
     /// <summary>
-    /// Lists the signed-in user's pending indents. When none come back, it shows a single "No
-    /// records found" row.
+    /// Lists the signed-in user's indents whose truck details are pending. When none come back, it
+    /// shows a single "No records found" row.
     /// </summary>
     [Activity(Label = "IndentAcknowledgedActivity", Theme = "@style/CustomTheme")]
     public class IndentAcknowledgedActivity : Activity
@@ -113,7 +113,7 @@ namespace Truck_Planner
                             {
                                 // Request and parse errors only show a toast. The screen still
                                 // falls through to the no-records adapter.
-                                Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, err.Message, ToastLength.Short);
+                                Toast toast = Toast.MakeText(this, err.Message, ToastLength.Short);
                                 toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable_red);
                                 toast.Show();
                             }
@@ -181,7 +181,7 @@ namespace Truck_Planner
                     var mainIntent = new Intent(this, typeof(MainActivity));
                     mainIntent.SetFlags(ActivityFlags.ClearTask | ActivityFlags.ExcludeFromRecents | ActivityFlags.NoAnimation | ActivityFlags.NewTask);
                     this.StartActivity(mainIntent);
-                    Android.Widget.Toast toast = Android.Widget.Toast.MakeText(this, "Signed out successfully", ToastLength.Short);
+                    Toast toast = Toast.MakeText(this, "Signed out successfully", ToastLength.Short);
                     toast.View.Background = GetDrawable(Resource.Drawable.toast_drawable);
                     toast.Show();
                     return true;
@@ -218,7 +218,7 @@ namespace Truck_Planner
         public void networkError()
         {
             AlertDialog.Builder builder = new AlertDialog.Builder(this);
-            Android.App.AlertDialog alert = builder.Create();
+            AlertDialog alert = builder.Create();
             alert.SetTitle("Connection Problem!");
             alert.SetIcon(Resource.Drawable.noInternetIcon);
             alert.SetMessage("Make sure internet connection is on");

@@ -80,18 +80,18 @@ namespace Truck_Planner
                 NetworkInfo netInfo = con.ActiveNetworkInfo;
                 try
                 {
-                    if (netInfo.IsAvailable.Equals(true))
+                    if (netInfo.IsAvailable)
                     {
                         // Any one of connected, Wi-Fi or roaming is enough to try the request.
-                        if (netInfo.IsConnected.Equals(true) || netInfo.Type.Equals(ConnectivityType.Wifi) || netInfo.IsRoaming.Equals(true))
+                        if (netInfo.IsConnected || netInfo.Type == ConnectivityType.Wifi || netInfo.IsRoaming)
                         {
                             try
                             {
-                                System.Net.HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.Create(baseAddress + "api/Indents/GetPendingIndentsByUser?UserID=" + UserID);
+                                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(baseAddress + "api/Indents/GetPendingIndentsByUser?UserID=" + UserID);
                                 request.Method = "GET";
                                 request.ContentType = "application/json";
 
-                                using (System.Net.WebResponse response = await request.GetResponseAsync())
+                                using (WebResponse response = await request.GetResponseAsync())
                                 using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                                 {
                                     string result = sr.ReadToEnd();
@@ -108,8 +108,7 @@ namespace Truck_Planner
                                 // A request, read or parse failure shows its message in an error
                                 // toast, then falls through to the empty-list display.
                                 Toast toast = Toast.MakeText(this, ex.Message, ToastLength.Short);
-                                var view = toast.View;
-                                view.Background = this.GetDrawable(Resource.Drawable.error);
+                                toast.View.Background = this.GetDrawable(Resource.Drawable.error);
                                 toast.Show();
                             }
                         }
@@ -176,8 +175,7 @@ namespace Truck_Planner
                         intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask | ActivityFlags.NoAnimation | ActivityFlags.ExcludeFromRecents);
                         StartActivity(intent);
                         Toast toast = Toast.MakeText(this, "Signed out successfully", ToastLength.Short);
-                        var view = toast.View;
-                        view.Background = this.GetDrawable(Resource.Drawable.success);
+                        toast.View.Background = this.GetDrawable(Resource.Drawable.success);
                         toast.Show();
                         return true;
                 }

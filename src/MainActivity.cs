@@ -54,7 +54,7 @@ namespace Truck_Planner
                 // The version resource is parsed, and sent to the server below, with a dot as the
                 // decimal separator whatever the device culture.
                 CurrentVersion = double.Parse(Resources.GetString(Resource.String.version), CultureInfo.InvariantCulture);
-                copyright.Text = "Version " + CurrentVersion + "";
+                copyright.Text = "Version " + CurrentVersion;
 
                 #region check app version
                 var connMgr = (ConnectivityManager)GetSystemService(ConnectivityService);
@@ -204,8 +204,8 @@ namespace Truck_Planner
         {
             try
             {
-                string userNameValue = userName.Text.ToString();
-                string passwordValue = password.Text.ToString();
+                string userNameValue = userName.Text;
+                string passwordValue = password.Text;
                 // Empty username is reported before password, so only one field error shows at a
                 // time.
                 if (userNameValue.Length <= 0)

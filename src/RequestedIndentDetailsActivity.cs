@@ -78,7 +78,7 @@ namespace Truck_Planner
                 indentDetail = new IndentDetail();
                 // The service name must match the one used when signing out, so that both find the
                 // same stored account.
-                Xamarin.Auth.Account account = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
+                Account account = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
                 // This stays empty when no account with a userId is stored. Requests then go
                 // without an Authorization header, and UserID stays null.
                 var token = "";
@@ -364,7 +364,7 @@ namespace Truck_Planner
                         OnBackPressed();
                         return true;
                     case Resource.Id.action_logout:
-                        Xamarin.Auth.Account account = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
+                        Account account = AccountStore.Create().FindAccountsForService("FENNELIXTruckManagement").FirstOrDefault();
                         // Removes the stored account, so screens that read it afterwards find no
                         // token or user.
                         AccountStore.Create().Delete(account, "FENNELIXTruckManagement");

@@ -9,6 +9,7 @@ using Android.Widget;
 using Android.Graphics;
 using Android.Views.Animations;
 using Truck_Planner.Models;
+using System.Text.RegularExpressions;
 
 namespace Truck_Planner
 {
@@ -124,7 +125,7 @@ namespace Truck_Planner
                     {
                         // Letters, spaces and . , ' - only; "O'Brien-Smith" passes and "John2"
                         // fails.
-                        System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^[a-zA-Z .,'-]*$");
+                        Regex regex = new Regex(@"^[a-zA-Z .,'-]*$");
                         if (!regex.IsMatch(view.Text))
                         {
                             view.RequestFocus();
@@ -138,7 +139,7 @@ namespace Truck_Planner
                         // Optional +91 with an optional dash or space, optional leading 0,
                         // optional 91, then ten digits starting 6 to 9; "+91 9876543210" and
                         // "09876543210" pass, "5876543210" fails.
-                        System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^(\+91[\-\s]?)?[0]?(91)?[6789]\d{9}$");
+                        Regex regex = new Regex(@"^(\+91[\-\s]?)?[0]?(91)?[6789]\d{9}$");
                         if (!regex.IsMatch(view.Text))
                         {
                             view.RequestFocus();
@@ -152,7 +153,7 @@ namespace Truck_Planner
                         // Two letters, a space, one or two digits, optional letter groups, a
                         // space, then four digits; "MH 12 AB 1234" and "KA 5 1234" pass,
                         // "MH12AB1234" fails because the spaces are required.
-                        System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^[A-Za-z]{2}[ ][0-9]{1,2}(?: [A-Za-z])?(?: [A-Za-z]*)? [0-9]{4}$");
+                        Regex regex = new Regex(@"^[A-Za-z]{2}[ ][0-9]{1,2}(?: [A-Za-z])?(?: [A-Za-z]*)? [0-9]{4}$");
                         if (!regex.IsMatch(view.Text))
                         {
                             view.RequestFocus();

@@ -174,7 +174,7 @@ namespace Truck_Planner.Adapter
             {
                 // Position is read from the tapped view at click time rather than captured at bind
                 // time, so a recycled view still maps to its current row.
-                int position = mRecyclerView.GetChildLayoutPosition(((View)sender));
+                int position = mRecyclerView.GetChildLayoutPosition((View)sender);
 
                 // Only tiles with a positive count navigate; zero or negative counts fall through
                 // to the "No records found" notice.

@@ -15,7 +15,7 @@ namespace Truck_Planner.Adapter
     /// <summary>
     /// Lists acknowledged indents; tapping a row opens AcknowledgedIndentDetailsActivity.
     /// </summary>
-    class IndentAcknowledgedAdapter : Android.Support.V7.Widget.RecyclerView.Adapter
+    class IndentAcknowledgedAdapter : RecyclerView.Adapter
     {
         List<IndentData> IndentDataList;
         RecyclerView mRecyclerView;
@@ -32,7 +32,7 @@ namespace Truck_Planner.Adapter
             mContext = context;
         }
 
-        public override Android.Support.V7.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             try
             {
@@ -54,7 +54,7 @@ namespace Truck_Planner.Adapter
             }
         }
 
-        public override void OnBindViewHolder(Android.Support.V7.Widget.RecyclerView.ViewHolder holder, int position)
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             try
             {
@@ -64,8 +64,7 @@ namespace Truck_Planner.Adapter
                 view.mFromTo.Text = IndentDataList[position].SourcePlant + " to " + IndentDataList[position].DestinationPlant;
                 view.mNoOfVehicles.Text = IndentDataList[position].ExpectedVehicle.ToString() + " number of truck";
                 view.mTruckType.Text = IndentDataList[position].TruckType;
-                var AckDate = IndentDataList[position].DispatchDate;
-                view.mTDate.Text = AckDate.ToString("dd/MM/yyyy");
+                view.mTDate.Text = IndentDataList[position].DispatchDate.ToString("dd/MM/yyyy");
 
                 // Removing before adding keeps a recycled holder from collecting several handlers
                 // and opening the details screen more than once.

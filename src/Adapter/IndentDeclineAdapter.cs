@@ -14,7 +14,7 @@ namespace Truck_Planner.Adapter
     /// <summary>
     /// Lists declined indents, adding a declined date taken from ModifiedDate.
     /// </summary>
-    class IndentDeclineAdapter : Android.Support.V7.Widget.RecyclerView.Adapter
+    class IndentDeclineAdapter : RecyclerView.Adapter
     {
         List<IndentData> IndentDataList;
         RecyclerView mRecyclerView;
@@ -31,7 +31,7 @@ namespace Truck_Planner.Adapter
             mContext = context;
         }
 
-        public override Android.Support.V7.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             try
             {
@@ -54,7 +54,7 @@ namespace Truck_Planner.Adapter
             }
         }
 
-        public override void OnBindViewHolder(Android.Support.V7.Widget.RecyclerView.ViewHolder holder, int position)
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             try
             {
@@ -64,8 +64,7 @@ namespace Truck_Planner.Adapter
                 view.mFromTo.Text = IndentDataList[position].SourcePlant + " to " + IndentDataList[position].DestinationPlant;
                 view.mNoOfVehicles.Text = IndentDataList[position].ExpectedVehicle.ToString() + " number of truck";
                 view.mTruckType.Text = IndentDataList[position].TruckType;
-                var AckDate = IndentDataList[position].DispatchDate;
-                view.mTDate.Text = AckDate.ToString("dd/MM/yyyy");
+                view.mTDate.Text = IndentDataList[position].DispatchDate.ToString("dd/MM/yyyy");
                 // With no ModifiedDate the declined-date text is cleared, so a recycled row does
                 // not show the previous item's date.
                 if (IndentDataList[position].ModifiedDate.HasValue)

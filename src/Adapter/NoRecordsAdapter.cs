@@ -74,8 +74,7 @@ namespace Truck_Planner.Adapter
                     // Slides each row in only on its first appearance at a new, higher position.
                     if (position > mCurrentPosition)
                     {
-                        var animationSlide = Resource.Animation.slide_in;
-                        SetAnimation(item.mMainView, animationSlide);
+                        SetAnimation(item.mMainView, Resource.Animation.slide_in);
                         mCurrentPosition = position;
                     }
                 }
@@ -103,7 +102,7 @@ namespace Truck_Planner.Adapter
             {
                 // Position comes from the tapped view at click time, so recycled rows report their
                 // current row.
-                int position = mRecyclerView.GetChildLayoutPosition(((View)sender));
+                int position = mRecyclerView.GetChildLayoutPosition((View)sender);
                 Toast.MakeText(mContext, mNoRecordsList[position], ToastLength.Short).Show();
             }
             catch (System.Exception ex)
