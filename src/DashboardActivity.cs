@@ -14,6 +14,7 @@ using Android.Widget;
 using Newtonsoft.Json;
 using System.IO;
 using System.Net;
+using System.Globalization;
 using Xamarin.Auth;
 using Truck_Planner.Models;
 using Truck_Planner.Adapter;
@@ -56,7 +57,7 @@ namespace Truck_Planner
                 copyright = FindViewById<TextView>(Resource.Id.copyright);
                 // version must parse as a double (a dot separates its decimals on every device),
                 // or the outer catch fires before the API address, lists and screen are set up.
-                CurrentVersion = double.Parse(this.Resources.GetString(Resource.String.version), System.Globalization.CultureInfo.InvariantCulture);
+                CurrentVersion = double.Parse(this.Resources.GetString(Resource.String.version), CultureInfo.InvariantCulture);
                 copyright.Text = "Version " + CurrentVersion;
                 baseAddress = this.Resources.GetString(Resource.String.baseAddress);
                 AckIndentDataList = new List<IndentData>();
